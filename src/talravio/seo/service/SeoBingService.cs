@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using renronix.talravio.seo.utils;
 using System.Xml.XPath;
-using renronix.talravio.seo.model;
 
 namespace renronix.talravio.seo.service
 {

@@ -36,12 +36,13 @@ namespace renronix.talravio.seo.service
                 // Timeout is in milliseconds: 5000 gives a GET five seconds before it fails.
                 HttpWReq.Timeout = 5000;
                 HttpWReq.AllowAutoRedirect = true;
+                HttpWReq.CookieContainer = new CookieContainer();
 
                 // GetResponse throws on 4xx and 5xx status codes as well as on network errors, so
                 // those also end in "err_TimeOut".
                 HttpWebResponse resp = (HttpWebResponse)HttpWReq.GetResponse();
                 //取Cookie
-                returnStr = resp.Cookies.ToString();
+                returnStr = HttpWReq.CookieContainer.GetCookieHeader(resp.ResponseUri);
 
                 //读取网页内容
                 string charset = "gbk";
