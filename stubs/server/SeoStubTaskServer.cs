@@ -127,10 +127,10 @@ class SeoStubTaskServer
         string search = text(user, "search");
         List<XElement> found = rows.Where(row => (text(row, "fkeyword") + text(row, "keyword")).Contains(kd)
             && (search == "" || text(row, "fsearch") + text(row, "search") == search)).ToList();
-        int start = Math.Max(toInt(text(user, "start")), 0);
+        int start = Math.Max(SeoStubServer.toInt(text(user, "start")), 0);
         XElement data = new XElement("data");
         int number = start;
-        foreach (XElement row in found.Skip(start).Take(toInt(text(user, "limit"))))
+        foreach (XElement row in found.Skip(start).Take(SeoStubServer.toInt(text(user, "limit"))))
         {
             number++;
             XElement t = new XElement("t", new XElement("t1", number));
@@ -147,11 +147,5 @@ class SeoStubTaskServer
     private static string text(XElement element, string name)
     {
         return element == null ? "" : ((string)element.Element(name) ?? (string)element.Attribute(name) ?? "").Trim();
-    }
-
-    private static int toInt(string str)
-    {
-        int value;
-        return int.TryParse(str, out value) ? value : 0;
     }
 }
