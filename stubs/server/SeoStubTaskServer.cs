@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Xml.Linq;
 
 class SeoStubTaskServer
@@ -17,15 +18,17 @@ class SeoStubTaskServer
     }
 
     /// <summary>
-    /// 回答一个 POST:data=&lt;xml&gt;&amp;t=…
+    /// 回答一个 POST 表单:data=按表单编码的 &lt;xml&gt;,&amp;t=…
     /// </summary>
     public string answer(string body)
     {
-        string data = body.StartsWith("data=") ? body.Substring(5) : body;
-        int t = data.LastIndexOf("&t=");
-        if (t >= 0)
+        string data = "";
+        foreach (string field in body.Split('&'))
         {
-            data = data.Substring(0, t);
+            if (field.StartsWith("data="))
+            {
+                data = WebUtility.UrlDecode(field.Substring(5));
+            }
         }
         XElement ts;
         try

@@ -16,6 +16,7 @@ namespace renronix.Tests
         public void baiduRankOnSecondPage()
         {
             Assert.Equal(12, new SeoBaiDuService().getBaiDuRank(siteUrl, "网站优化", 0));
+            Assert.Equal(12, new SeoBaiDuService().getBaiDuRank("https://www.demo-site.example", "网站优化", 0));
         }
 
         [Fact]

@@ -56,6 +56,23 @@ namespace renronix.Tests
         }
 
         [Fact]
+        public void taskTextWithFormAndMarkupCharactersKept()
+        {
+            SeoTaskBean stb = newTask("c++ & <seo>", null);
+            stb.Furl = "http://www.demo-site.example/?a=1&b=2";
+            using (MessageBoxCloser closer = new MessageBoxCloser())
+            {
+                Assert.True(rankService.addRankTask(new List<SeoTaskBean> { stb }));
+            }
+            string xml = rankService.searchRankTask("c++ &", "baidu", 0, 20);
+            DataRow row = htmlXmlService.xmlToDatatTable(rankService.analXmlRankData(xml)).Rows[0];
+            Assert.Equal(new object[] { stb.Fkeyword, stb.Furl }, new[] { row["关键字"], row["网址"] });
+            SeoSummaryTaskService service = new SeoSummaryTaskService();
+            row = htmlXmlService.xmlToDatatTable(service.analXmlRankData(service.searchSummaryTask("c++ &", "", 0, 20))).Rows[0];
+            Assert.Equal(new object[] { stb.Fkeyword, stb.Furl }, new[] { row["关键字"], row["网址"] });
+        }
+
+        [Fact]
         public void rankLogInDateRange()
         {
             string xml = rankService.searchRankTaskLogs("网站优化", "", 0, 20, "2026-12-01", "2026-12-02");

@@ -52,7 +52,7 @@ namespace renronix.talravio.seo.service
                     url = iterator.Current.GetAttribute("href", "");
                     if (!url.StartsWith("http://"))
                     {
-                        url = "http://www.baidu.com/" + url;
+                        url = "http://cn.bing.com/" + url;
                     }
                 }
             }

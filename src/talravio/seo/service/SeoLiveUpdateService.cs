@@ -65,8 +65,8 @@ namespace renronix.talravio.seo.service
                                 SeoInitUtils.initConfig(localXml);
                                 if (!currentVersion.Equals(debug.InnerText))
                                 {
-                                    int vldebugvc = SeoCommonUtils.strToInt(debug.InnerText.Replace(".", ""), 0);
-                                    int lvdebugvc = SeoCommonUtils.strToInt(currentVersion.Replace(".", ""), 0);
+                                    System.Version vldebugvc = new System.Version(debug.InnerText);
+                                    System.Version lvdebugvc = new System.Version(currentVersion);
                                     if (lvdebugvc < vldebugvc)
                                     {
                                         string vlString = null;

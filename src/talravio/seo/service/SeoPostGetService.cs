@@ -40,7 +40,7 @@ namespace renronix.talravio.seo.service
 
                 // GetResponse throws on 4xx and 5xx status codes as well as on network errors, so
                 // those also end in "err_TimeOut".
-                HttpWebResponse resp = (HttpWebResponse)HttpWReq.GetResponse();
+                HttpWebResponse resp = HttpWResp = (HttpWebResponse)HttpWReq.GetResponse();
                 //取Cookie
                 returnStr = HttpWReq.CookieContainer.GetCookieHeader(resp.ResponseUri);
 
@@ -120,7 +120,7 @@ namespace renronix.talravio.seo.service
                     HttpWReq.Referer = referer;
                 }
                 
-                HttpWebResponse resp = (HttpWebResponse)HttpWReq.GetResponse();
+                HttpWebResponse resp = HttpWResp = (HttpWebResponse)HttpWReq.GetResponse();
                 //读取网页内容
 
                 string charset = "gbk";
@@ -204,7 +204,7 @@ namespace renronix.talravio.seo.service
                 reqStream.Flush();
                 reqStream.Close();
 
-                HttpWebResponse resp = (HttpWebResponse)HttpWReq.GetResponse();
+                HttpWebResponse resp = HttpWResp = (HttpWebResponse)HttpWReq.GetResponse();
                 
                 //读取网页内容
                 string charset ="gbk";

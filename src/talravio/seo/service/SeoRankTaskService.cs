@@ -2,6 +2,8 @@ using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Xml;
+using System.Net;
+using System.Security;
 using renronix.talravio.seo.utils;
 using renronix.talravio.seo.bean;
 
@@ -25,8 +27,8 @@ namespace renronix.talravio.seo.service
             foreach (SeoTaskBean stb in ranklist)
             {
                 xml += "<t>";
-                xml += "<furl>" + stb.Furl + "</furl>";
-                xml += "<fkeyword>" + stb.Fkeyword + "</fkeyword>";
+                xml += "<furl>" + SecurityElement.Escape(stb.Furl) + "</furl>";
+                xml += "<fkeyword>" + SecurityElement.Escape(stb.Fkeyword) + "</fkeyword>";
                 xml += "<fsearch>" + stb.Fsearch + "</fsearch>";
                 xml += "<fmaxclick>" + stb.Fmaxclick + "</fmaxclick>";
                 xml += "<fstarttime>" + stb.Fstarttime + "</fstarttime>";
@@ -36,7 +38,7 @@ namespace renronix.talravio.seo.service
                 xml += "</t>";
             }
             xml += "</ts>";
-            xml = "data=" + xml + "&t=" + DateTime.Now.Millisecond;
+            xml = "data=" + WebUtility.UrlEncode(xml) + "&t=" + DateTime.Now.Millisecond;
             SeoPostGetService seoPostGet = new SeoPostGetService();
             String serverUrl = SeoParUtils.fserverUrl;
             SeoCommonUtils.showProcessBar("数据处理中", "数据处理中,请稍候...");
@@ -82,13 +84,13 @@ namespace renronix.talravio.seo.service
             xml += "<un>" + SeoParUtils.fusername + "</un>";
             xml += "<up>" + SeoParUtils.fuserPass + "</up>";
             xml += "<ut>23</ut>";
-            xml += "<kd>" + keyword + "</kd>";
+            xml += "<kd>" + SecurityElement.Escape(keyword) + "</kd>";
             xml += "<search>" + search + "</search>";
             xml += "<start>" + start + "</start>";
             xml += "<limit>" + limit + "</limit>";
             xml += "</user>";
             xml += "</ts>";
-            xml = "data=" + xml + "&t=" + DateTime.Now.Millisecond;
+            xml = "data=" + WebUtility.UrlEncode(xml) + "&t=" + DateTime.Now.Millisecond;
             SeoPostGetService seoPostGet = new SeoPostGetService();
             String serverUrl = SeoParUtils.fserverUrl;
             string resultStr = seoPostGet.doHttpPost(serverUrl, xml, null, null,0);
@@ -156,9 +158,9 @@ namespace renronix.talravio.seo.service
                         xmlstr += "<t>";
                         xmlstr += "<行号>" + t1.InnerText + "</行号>";
                         xmlstr += "<状态>" + SeoCommonUtils.stateStrToChinese(t6.InnerText) + "</状态>";
-                        xmlstr += "<关键字>" + t2.InnerText + "</关键字>";
+                        xmlstr += "<关键字>" + SecurityElement.Escape(t2.InnerText) + "</关键字>";
                         xmlstr += "<搜索引擎>" + SeoCommonUtils.searchStrToChinese(t3.InnerText) + "</搜索引擎>";
-                        xmlstr += "<网址>" + t4.InnerText + "</网址>";
+                        xmlstr += "<网址>" + SecurityElement.Escape(t4.InnerText) + "</网址>";
                         xmlstr += "<当前排名>" + t5.InnerText + "</当前排名>";
                         xmlstr += "<设置时间>" + SeoCommonUtils.dateSubStr(t7.InnerText) + "</设置时间>";
                         xmlstr += "<当前优化数>" + t8.InnerText + "</当前优化数>";
@@ -195,7 +197,7 @@ namespace renronix.talravio.seo.service
             xml += "<un>" + SeoParUtils.fusername + "</un>";
             xml += "<up>" + SeoParUtils.fuserPass + "</up>";
             xml += "<ut>27</ut>";
-            xml += "<kd>" + keyword + "</kd>";
+            xml += "<kd>" + SecurityElement.Escape(keyword) + "</kd>";
             xml += "<search>" + search + "</search>";
             xml += "<start>" + start + "</start>";
             xml += "<limit>" + limit + "</limit>";
@@ -203,7 +205,7 @@ namespace renronix.talravio.seo.service
             xml += "<edate>" + edate + "</edate>";
             xml += "</user>";
             xml += "</ts>";
-            xml = "data=" + xml + "&t=" + DateTime.Now.Millisecond;
+            xml = "data=" + WebUtility.UrlEncode(xml) + "&t=" + DateTime.Now.Millisecond;
             SeoPostGetService seoPostGet = new SeoPostGetService();
             String serverUrl = SeoParUtils.fserverUrl;
             string resultStr = seoPostGet.doHttpPost(serverUrl, xml, null, null,0);
@@ -235,9 +237,9 @@ namespace renronix.talravio.seo.service
                         XmlNode t7 = xx.SelectSingleNode("t7");
                         xmlstr += "<t>";
                         xmlstr += "<行号>" + t1.InnerText + "</行号>";
-                        xmlstr += "<关键字>" + t2.InnerText + "</关键字>";
+                        xmlstr += "<关键字>" + SecurityElement.Escape(t2.InnerText) + "</关键字>";
                         xmlstr += "<搜索引擎>" + SeoCommonUtils.searchStrToChinese(t7.InnerText) + "</搜索引擎>";
-                        xmlstr += "<网址>" + t3.InnerText + "</网址>";
+                        xmlstr += "<网址>" + SecurityElement.Escape(t3.InnerText) + "</网址>";
                         xmlstr += "<优化时排名>" + t6.InnerText + "</优化时排名>";
                         xmlstr += "<IP>" + t4.InnerText + "</IP>";
                         xmlstr += "<优化时间>" + SeoCommonUtils.dateSubStr(t5.InnerText) + "</优化时间>";

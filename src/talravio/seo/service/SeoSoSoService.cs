@@ -130,7 +130,7 @@ namespace renronix.talravio.seo.service
 
                     if (!baiduDiv.StartsWith("http://"))
                     {
-                        baiduDiv = "http://www.baidu.com/" + baiduDiv;
+                        baiduDiv = "http://www.soso.com/" + baiduDiv;
                     }
 
                 }

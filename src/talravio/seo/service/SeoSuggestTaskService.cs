@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using renronix.talravio.seo.bean;
 using System.Windows.Forms;
 using System.Xml;
+using System.Net;
+using System.Security;
 using renronix.talravio.seo.utils;
 
 namespace renronix.talravio.seo.service
@@ -32,9 +34,9 @@ namespace renronix.talravio.seo.service
             foreach (SeoTaskBean bean in suglist)
             {
                 xmlPar += ("<t>");
-                xmlPar += ("<furl>" + bean.Furl + "</furl>");
-                xmlPar += ("<fkeyword>" + bean.Fkeyword + "</fkeyword>");
-                xmlPar += ("<fkeyword2>" + bean.Fkeyword2 + "</fkeyword2>");
+                xmlPar += ("<furl>" + SecurityElement.Escape(bean.Furl) + "</furl>");
+                xmlPar += ("<fkeyword>" + SecurityElement.Escape(bean.Fkeyword) + "</fkeyword>");
+                xmlPar += ("<fkeyword2>" + SecurityElement.Escape(bean.Fkeyword2) + "</fkeyword2>");
                 xmlPar += ("<fsearch>" + bean.Fsearch + "</fsearch>");
                 xmlPar += ("<fmaxclick>" + bean.Fmaxclick + "</fmaxclick>");
                 xmlPar += ("<fstate>" + bean.Fstate + "</fstate>");
@@ -44,7 +46,7 @@ namespace renronix.talravio.seo.service
             xmlPar += ("</ts>");
 
             //post上传数据
-            xmlPar = "data=" + xmlPar + "&t=" + DateTime.Now.Millisecond;
+            xmlPar = "data=" + WebUtility.UrlEncode(xmlPar) + "&t=" + DateTime.Now.Millisecond;
             SeoPostGetService pgService = new SeoPostGetService();
             string strUrl = SeoParUtils.fserverUrl;
 
@@ -85,7 +87,7 @@ namespace renronix.talravio.seo.service
             productsXml += ("<un>" + SeoParUtils.fusername + "</un>");
             productsXml += ("<up>" + SeoParUtils.fuserPass + "</up>");
             productsXml += ("<ut>24</ut>");
-            productsXml += ("<kd>" + keyword + "</kd>");
+            productsXml += ("<kd>" + SecurityElement.Escape(keyword) + "</kd>");
             productsXml += ("<search>" + search + "</search>");
             productsXml += ("<start>" + start + "</start>");
             productsXml += ("<limit>" + limit + "</limit>");
@@ -93,7 +95,7 @@ namespace renronix.talravio.seo.service
             productsXml += ("</ts>");
 
             //post上传数据
-            productsXml = "data=" + productsXml + "&t=" + DateTime.Now.Millisecond;
+            productsXml = "data=" + WebUtility.UrlEncode(productsXml) + "&t=" + DateTime.Now.Millisecond;
             SeoPostGetService pgService = new SeoPostGetService();
             string strUrl = SeoParUtils.fserverUrl;
 
@@ -159,10 +161,10 @@ namespace renronix.talravio.seo.service
                         xmlPar += ("<t>");
                         xmlPar += ("<行号>" + subNode1.InnerText + "</行号>");
                         xmlPar += ("<状态>" + SeoCommonUtils.stateStrToChinese(subNode6.InnerText) + "</状态>");
-                        xmlPar += ("<引导词>" + subNode2.InnerText + "</引导词>");
-                        xmlPar += ("<关键字>" + subNode3.InnerText + "</关键字>");
+                        xmlPar += ("<引导词>" + SecurityElement.Escape(subNode2.InnerText) + "</引导词>");
+                        xmlPar += ("<关键字>" + SecurityElement.Escape(subNode3.InnerText) + "</关键字>");
                         xmlPar += ("<搜索引擎>" + SeoCommonUtils.searchStrToChinese(subNode4.InnerText) + "</搜索引擎>");
-                        xmlPar += ("<网址>" + subNode5.InnerText + "</网址>");
+                        xmlPar += ("<网址>" + SecurityElement.Escape(subNode5.InnerText) + "</网址>");
                         xmlPar += ("<设置时间>" + SeoCommonUtils.dateSubStr(subNode7.InnerText) + "</设置时间>");
                        
                         xmlPar += ("<当前优化数>" + subNode8.InnerText + "</当前优化数>");
@@ -194,7 +196,7 @@ namespace renronix.talravio.seo.service
             productsXml += ("<un>" + SeoParUtils.fusername + "</un>");
             productsXml += ("<up>" + SeoParUtils.fuserPass + "</up>");
             productsXml += ("<ut>28</ut>");
-            productsXml += ("<kd>" + keyword + "</kd>");
+            productsXml += ("<kd>" + SecurityElement.Escape(keyword) + "</kd>");
             productsXml += ("<search>" + search + "</search>");
             productsXml += ("<start>" + start + "</start>");
             productsXml += ("<limit>" + limit + "</limit>");
@@ -204,7 +206,7 @@ namespace renronix.talravio.seo.service
             productsXml += ("</ts>");
 
             //post上传数据
-            productsXml = "data=" + productsXml + "&t=" + DateTime.Now.Millisecond;
+            productsXml = "data=" + WebUtility.UrlEncode(productsXml) + "&t=" + DateTime.Now.Millisecond;
             SeoPostGetService pgService = new SeoPostGetService();
             string strUrl = SeoParUtils.fserverUrl;
 
@@ -238,10 +240,10 @@ namespace renronix.talravio.seo.service
                         XmlNode subNode7 = node.SelectSingleNode("t7");
                         xmlPar += ("<t>");
                         xmlPar += ("<行号>" + subNode1.InnerText + "</行号>");
-                        xmlPar += ("<引导词>" + subNode3.InnerText + "</引导词>");
-                        xmlPar += ("<关键字>" + subNode2.InnerText + "</关键字>");
+                        xmlPar += ("<引导词>" + SecurityElement.Escape(subNode3.InnerText) + "</引导词>");
+                        xmlPar += ("<关键字>" + SecurityElement.Escape(subNode2.InnerText) + "</关键字>");
                         xmlPar += ("<搜索引擎>" + SeoCommonUtils.searchStrToChinese(subNode7.InnerText) + "</搜索引擎>");
-                        xmlPar += ("<网址>" + subNode4.InnerText + "</网址>");
+                        xmlPar += ("<网址>" + SecurityElement.Escape(subNode4.InnerText) + "</网址>");
                         xmlPar += ("<IP>" + subNode5.InnerText + "</IP>");
                         xmlPar += ("<优化时间>" + SeoCommonUtils.dateSubStr(subNode6.InnerText) + "</优化时间>");
                         xmlPar += ("</t>");

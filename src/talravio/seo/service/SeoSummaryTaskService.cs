@@ -1,6 +1,8 @@
 using System;
 using System.Windows.Forms;
 using System.Xml;
+using System.Net;
+using System.Security;
 using renronix.talravio.seo.utils;
 using renronix.talravio.seo.bean;
 
@@ -23,13 +25,13 @@ namespace renronix.talravio.seo.service
             xml += "<un>"+SeoParUtils.fusername+"</un>";
             xml += "<up>"+ SeoParUtils.fuserPass+"</up>";
             xml += "<ut>26</ut>";
-            xml += "<kd>" + keyword + "</kd>";
+            xml += "<kd>" + SecurityElement.Escape(keyword) + "</kd>";
             xml += "<search>" + search + "</search>";
             xml += "<start>" + start + "</start>";
             xml += "<limit>" + limit + "</limit>";
             xml += "</user>";
             xml += "</ts>";
-            xml = "data=" + xml + "&t=" + DateTime.Now.Millisecond;
+            xml = "data=" + WebUtility.UrlEncode(xml) + "&t=" + DateTime.Now.Millisecond;
             SeoPostGetService seoPostGet = new SeoPostGetService();
             String serverUrl = SeoParUtils.fserverUrl;
             string resultStr = seoPostGet.doHttpPost(serverUrl, xml, null, null,0);
@@ -146,11 +148,11 @@ namespace renronix.talravio.seo.service
                         }
                         else
                         {
-                            xmlstr += "<引导词>" + t13.InnerText + "</引导词>";
+                            xmlstr += "<引导词>" + SecurityElement.Escape(t13.InnerText) + "</引导词>";
                         }
-                        xmlstr += "<关键字>" + t2.InnerText + "</关键字>";
+                        xmlstr += "<关键字>" + SecurityElement.Escape(t2.InnerText) + "</关键字>";
                         xmlstr += "<搜索引擎>" + SeoCommonUtils.searchStrToChinese(t3.InnerText) + "</搜索引擎>";
-                        xmlstr += "<网址>" + t4.InnerText + "</网址>";
+                        xmlstr += "<网址>" + SecurityElement.Escape(t4.InnerText) + "</网址>";
                         xmlstr += "<设置时间>" + SeoCommonUtils.dateSubStr(t7.InnerText) + "</设置时间>";
                         xmlstr += "<当前优化数>" + t8.InnerText + "</当前优化数>";
                         xmlstr += "<日最大优化数>" + t9.InnerText + "</日最大优化数>";

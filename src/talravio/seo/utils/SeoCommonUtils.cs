@@ -100,6 +100,7 @@ namespace renronix.talravio.seo.utils
             }
             return defStr;
         }
+        private static Random random = new Random();
         /// <summary>
         /// 获取随机数
         /// </summary>
@@ -108,7 +109,7 @@ namespace renronix.talravio.seo.utils
         /// <returns></returns>
         public static int getRandom(int min, int max)
         {
-            Random r = new Random();
+            Random r = random;
             if (max > min)
             {
                 return r.Next(min, max);
@@ -194,7 +195,7 @@ namespace renronix.talravio.seo.utils
                 string str2 = "";
                 foreach (char c in temp)
                 {
-                    str2 += string.Format("%{0:X}", (int)c);
+                    str2 += string.Format("%{0:X2}", (int)c);
                 }
                 str = str2;
             }
@@ -214,7 +215,7 @@ namespace renronix.talravio.seo.utils
                 string str2 = "";
                 foreach (char c in temp)
                 {
-                    str2 += string.Format("%{0:X}", (int)c);
+                    str2 += string.Format("%{0:X2}", (int)c);
                 }
                 str = str2;
             }
@@ -316,7 +317,7 @@ namespace renronix.talravio.seo.utils
         {
             try
             {
-                if (!(url.ToLower().StartsWith("http://")))
+                if (!(url.ToLower().StartsWith("http://")) && !(url.ToLower().StartsWith("https://")))
                 {
                     url = "http://" + url;
                 }
