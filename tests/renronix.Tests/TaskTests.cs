@@ -49,7 +49,7 @@ namespace renronix.Tests
             }
             string xml = rankService.searchRankTask("网站", "baidu", 0, 20);
             Assert.Equal(1, rankService.analXmlRankDataCount(xml));
-            DataRow row = htmlXmlService.xmlToDatatTable(rankService.analXmlRankData(xml)).Rows[0];
+            DataRow row = htmlXmlService.xmlToDataTable(rankService.analXmlRankData(xml)).Rows[0];
             Assert.Equal(new object[] { "网站优化", "百度", "开启", "12", "2", "100", "6:00:00" },
                 new[] { row["关键字"], row["搜索引擎"], row["状态"], row["当前排名"], row["当前优化数"], row["日最大优化数"], row["开始时间"] });
             Assert.Equal(0, rankService.analXmlRankDataCount(rankService.searchRankTask("网站", "bing", 0, 20)));
@@ -65,10 +65,10 @@ namespace renronix.Tests
                 Assert.True(rankService.addRankTask(new List<SeoTaskBean> { stb }));
             }
             string xml = rankService.searchRankTask("c++ &", "baidu", 0, 20);
-            DataRow row = htmlXmlService.xmlToDatatTable(rankService.analXmlRankData(xml)).Rows[0];
+            DataRow row = htmlXmlService.xmlToDataTable(rankService.analXmlRankData(xml)).Rows[0];
             Assert.Equal(new object[] { stb.Fkeyword, stb.Furl }, new[] { row["关键字"], row["网址"] });
             SeoSummaryTaskService service = new SeoSummaryTaskService();
-            row = htmlXmlService.xmlToDatatTable(service.analXmlRankData(service.searchSummaryTask("c++ &", "", 0, 20))).Rows[0];
+            row = htmlXmlService.xmlToDataTable(service.analXmlSummaryData(service.searchSummaryTask("c++ &", "", 0, 20))).Rows[0];
             Assert.Equal(new object[] { stb.Fkeyword, stb.Furl }, new[] { row["关键字"], row["网址"] });
         }
 
@@ -77,7 +77,7 @@ namespace renronix.Tests
         {
             string xml = rankService.searchRankTaskLogs("网站优化", "", 0, 20, "2026-12-01", "2026-12-02");
             Assert.Equal(2, rankService.analXmlRankDataCount(xml));
-            DataTable table = htmlXmlService.xmlToDatatTable(rankService.analXmlRankLogsData(xml));
+            DataTable table = htmlXmlService.xmlToDataTable(rankService.analXmlRankLogsData(xml));
             Assert.Equal("2026-12-02 15:02:11", table.Rows[1]["优化时间"]);
             Assert.Equal("12", table.Rows[1]["优化时排名"]);
         }
@@ -90,8 +90,8 @@ namespace renronix.Tests
                 Assert.True(suggestService.addSuggestTask(new List<SeoTaskBean> { newTask("seo", "seo优化") }));
             }
             string xml = suggestService.searchSuggestTask("seo", "", 0, 20);
-            Assert.Equal(1, suggestService.analXmlRankDataCount(xml));
-            DataRow row = htmlXmlService.xmlToDatatTable(suggestService.analXmlRankData(xml)).Rows[0];
+            Assert.Equal(1, suggestService.analXmlSuggestDataCount(xml));
+            DataRow row = htmlXmlService.xmlToDataTable(suggestService.analXmlSuggestData(xml)).Rows[0];
             Assert.Equal(new object[] { "seo", "seo优化", "百度", "2" }, new[] { row["关键字"], row["引导词"], row["搜索引擎"], row["当前优化数"] });
         }
 
@@ -99,8 +99,8 @@ namespace renronix.Tests
         public void suggestLog()
         {
             string xml = suggestService.searchSuggestTaskLogs("seo", "baidu", 1, 20, "2026-12-01", "2026-12-31");
-            Assert.Equal(2, suggestService.analXmlRankDataCount(xml));
-            DataRow row = htmlXmlService.xmlToDatatTable(suggestService.analXmlSuggestLogsData(xml)).Rows[0];
+            Assert.Equal(2, suggestService.analXmlSuggestDataCount(xml));
+            DataRow row = htmlXmlService.xmlToDataTable(suggestService.analXmlSuggestLogsData(xml)).Rows[0];
             Assert.Equal(new object[] { "2", "seo优化", "198.51.100.8" }, new[] { row["行号"], row["引导词"], row["IP"] });
         }
 
@@ -115,7 +115,7 @@ namespace renronix.Tests
             SeoSummaryTaskService service = new SeoSummaryTaskService();
             string xml = service.searchSummaryTask("", "", 0, 20);
             Assert.Equal(2, service.analXmlDataCount(xml, "c"));
-            DataTable table = htmlXmlService.xmlToDatatTable(service.analXmlRankData(xml));
+            DataTable table = htmlXmlService.xmlToDataTable(service.analXmlSummaryData(xml));
             Assert.Equal(new object[] { "排名任务", "下拉框任务", "seo优化", "全天" }, new[] { table.Rows[0]["类型"], table.Rows[1]["类型"], table.Rows[1]["引导词"], table.Rows[1]["开始时间"] });
             SeoTaskBean stb = Assert.Single(SeoParUtils.MyRankList);
             Assert.Equal(new object[] { "网站优化", "baidu", -1, 12 }, new object[] { stb.Fkeyword, stb.Fsearch, stb.Frank, stb.Fprank });

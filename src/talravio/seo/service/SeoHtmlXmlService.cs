@@ -183,7 +183,7 @@ namespace renronix.talravio.seo.service
         /// <param name="xmlStr"></param>
         /// <param name="tableIndex"></param>
         /// <returns></returns>
-        public DataTable xmlToDatatTable(string xmlStr, int tableIndex)
+        public DataTable xmlToDataTable(string xmlStr, int tableIndex)
         {
             try
             {
@@ -201,7 +201,7 @@ namespace renronix.talravio.seo.service
         /// </summary>
         /// <param name="xmlStr"></param>
         /// <returns></returns>
-        public DataTable xmlToDatatTable(string xmlStr)
+        public DataTable xmlToDataTable(string xmlStr)
         {
             try
             {

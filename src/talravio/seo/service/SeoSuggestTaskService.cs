@@ -10,12 +10,12 @@ using renronix.talravio.seo.utils;
 namespace renronix.talravio.seo.service
 {
     /// <summary>
-    /// 排名任务服务
+    /// 下拉框任务服务
     /// </summary>
     class SeoSuggestTaskService
     {
         /// <summary>
-        /// 新增排名任务
+        /// 新增下拉框任务
         /// </summary>
         /// <param name="suglist"></param>
         /// <returns></returns>
@@ -74,7 +74,7 @@ namespace renronix.talravio.seo.service
         }
 
         /// <summary>
-        /// 获取排名任务
+        /// 获取下拉框任务
         /// </summary>
         /// <param name="start"></param>
         /// <param name="limit"></param>
@@ -104,11 +104,11 @@ namespace renronix.talravio.seo.service
             return result;
         }
         /// <summary>
-        /// 分析返回的排名任务总数
+        /// 分析返回的下拉框任务总数
         /// </summary>
         /// <param name="xml"></param>
         /// <returns></returns>
-        public int analXmlRankDataCount(string xml)
+        public int analXmlSuggestDataCount(string xml)
         {
             int count = 0;
             SeoHtmlXmlService hxs = new SeoHtmlXmlService();
@@ -135,7 +135,7 @@ namespace renronix.talravio.seo.service
         /// </summary>
         /// <param name="xml"></param>
         /// <returns></returns>
-        public string analXmlRankData(string xml)
+        public string analXmlSuggestData(string xml)
         {
             string xmlPar = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ts>";
             SeoHtmlXmlService hxs = new SeoHtmlXmlService();

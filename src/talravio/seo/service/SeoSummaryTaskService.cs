@@ -71,7 +71,7 @@ namespace renronix.talravio.seo.service
         /// </summary>
         /// <param name="xml"></param>
         /// <returns></returns>
-        public string analXmlRankData(String xml)
+        public string analXmlSummaryData(String xml)
         {
             SeoParUtils.MyRankList.Clear();
             string xmlstr = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ts>";
