@@ -82,33 +82,33 @@ namespace renronix.talravio.seo.service
         public string getNextPage(string xml)
         {
 
-            string baiduDiv = string.Empty;
+            string nextPageUrl = string.Empty;
             try
             {
                 string xPath = "//body//p[@id=\"page\"]//a[@class=\"n\"]";
                 XPathDocument xdoc = new XPathDocument(new StringReader(xml));
                 XPathNavigator navigator = xdoc.CreateNavigator();
-                XPathNodeIterator nodeIterator2 = navigator.Select(xPath);
+                XPathNodeIterator nodeIterator = navigator.Select(xPath);
 
 
 
                 // The loop keeps overwriting, so the last matching a.n link is the one returned.
-                while (nodeIterator2.MoveNext())
+                while (nodeIterator.MoveNext())
                 {
-                    baiduDiv = nodeIterator2.Current.GetAttribute("href", "");
+                    nextPageUrl = nodeIterator.Current.GetAttribute("href", "");
 
-                    if (!baiduDiv.StartsWith("http://"))
+                    if (!nextPageUrl.StartsWith("http://"))
                     {
 
                         // Root-relative and page-relative hrefs are joined to the host in
                         // different ways so that no double slash appears.
-                        if (baiduDiv.StartsWith("/"))
+                        if (nextPageUrl.StartsWith("/"))
                         {
-                            baiduDiv = "http://www.baidu.com" + baiduDiv;
+                            nextPageUrl = "http://www.baidu.com" + nextPageUrl;
                         }
                         else
                         {
-                            baiduDiv = "http://www.baidu.com/" + baiduDiv;
+                            nextPageUrl = "http://www.baidu.com/" + nextPageUrl;
                         }
 
                     }
@@ -121,7 +121,7 @@ namespace renronix.talravio.seo.service
             catch (System.Exception)
             {
             }
-            return baiduDiv;
+            return nextPageUrl;
         }
 
 
@@ -146,17 +146,17 @@ namespace renronix.talravio.seo.service
                 string xPath = "//body//table[@class=\"result\"]//span[@class=\"g\"]";
                 XPathDocument xdoc = new XPathDocument(new StringReader(xml));
                 XPathNavigator navigator = xdoc.CreateNavigator();
-                XPathNodeIterator nodeIterator2 = navigator.Select(xPath);
+                XPathNodeIterator nodeIterator = navigator.Select(xPath);
 
                 string url = "";
                 int rankCount = 0;
                 bool isExists = false;
-                while (nodeIterator2.MoveNext())
+                while (nodeIterator.MoveNext())
                 {
                     rankCount++;
                     // This reads the span's text, which is the displayed URL, so a substring hit
                     // on the host counts as found.
-                    url = nodeIterator2.Current.Value;
+                    url = nodeIterator.Current.Value;
 
                     if (url.IndexOf(userUrl) != -1)
                     {

@@ -31,8 +31,8 @@ namespace renronix.talravio.seo.service
                     {
                         try
                         {
-                            XmlNode debug = xnf.SelectSingleNode("version");
-                            XmlNode text = xnf.SelectSingleNode("description");
+                            XmlNode version = xnf.SelectSingleNode("version");
+                            XmlNode description = xnf.SelectSingleNode("description");
                             XmlNode patch = xnf.SelectSingleNode("filedir");
                             XmlNode forceupdate = xnf.SelectSingleNode("forceupdate");
 
@@ -63,16 +63,16 @@ namespace renronix.talravio.seo.service
                             {
                                 SeoInitUtils.updateAllConfig(localXml, weburl.InnerText, serverurl.InnerText, regurl.InnerText, payurl.InnerText, adurl.InnerText, guideurl.InnerText, questionurl.InnerText);
                                 SeoInitUtils.initConfig(localXml);
-                                if (!currentVersion.Equals(debug.InnerText))
+                                if (!currentVersion.Equals(version.InnerText))
                                 {
-                                    System.Version vldebugvc = new System.Version(debug.InnerText);
-                                    System.Version lvdebugvc = new System.Version(currentVersion);
-                                    if (lvdebugvc < vldebugvc)
+                                    System.Version newVersion = new System.Version(version.InnerText);
+                                    System.Version localVersion = new System.Version(currentVersion);
+                                    if (localVersion < newVersion)
                                     {
                                         string vlString = null;
-                                        if (!string.IsNullOrEmpty(text.InnerText))
+                                        if (!string.IsNullOrEmpty(description.InnerText))
                                         {
-                                            string[] option = text.InnerText.Split(';');
+                                            string[] option = description.InnerText.Split(';');
                                             vlString = "发现新版本客户端：\n\n";
                                             foreach (string s in option)
                                             {

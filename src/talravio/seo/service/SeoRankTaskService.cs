@@ -105,16 +105,16 @@ namespace renronix.talravio.seo.service
         public int analXmlRankDataCount(String xml)
         {
             int c = 0;
-            SeoHtmlXmlService seoAssHtml = new SeoHtmlXmlService();
-            XmlDocument xmldoc = seoAssHtml.analXmlStr(xml);
+            SeoHtmlXmlService htmlXmlService = new SeoHtmlXmlService();
+            XmlDocument xmldoc = htmlXmlService.analXmlStr(xml);
             XmlNodeList xmlNodeList = xmldoc.SelectNodes("/ts/count");
             if (xmlNodeList != null)
             {
-                foreach (XmlNode xx in xmlNodeList)
+                foreach (XmlNode node in xmlNodeList)
                 {
                     try
                     {
-                        XmlNode n = xx.SelectSingleNode("c");
+                        XmlNode n = node.SelectSingleNode("c");
                         c = SeoCommonUtils.strToInt(n.InnerText, 0);
                     }
                     catch (Exception e1)
@@ -133,28 +133,28 @@ namespace renronix.talravio.seo.service
         public string analXmlRankData(String xml)
         {
             string xmlstr = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ts>";
-            SeoHtmlXmlService seoAssHtml = new SeoHtmlXmlService();
-            XmlDocument xmldoc = seoAssHtml.analXmlStr(xml);
+            SeoHtmlXmlService htmlXmlService = new SeoHtmlXmlService();
+            XmlDocument xmldoc = htmlXmlService.analXmlStr(xml);
             XmlNodeList xmlNodeList = xmldoc.SelectNodes("/ts/data/t");
             if (xmlNodeList != null)
             {
-                foreach (XmlNode xx in xmlNodeList)
+                foreach (XmlNode node in xmlNodeList)
                 {
                     try
                     {
-                        XmlNode t1 = xx.SelectSingleNode("t1");
-                        XmlNode t2 = xx.SelectSingleNode("t2");
-                        XmlNode t3 = xx.SelectSingleNode("t3");
-                        XmlNode t4 = xx.SelectSingleNode("t4");
-                        XmlNode t5 = xx.SelectSingleNode("t5");
-                        XmlNode t6 = xx.SelectSingleNode("t6");
-                        XmlNode t7 = xx.SelectSingleNode("t7");
-                        XmlNode t8 = xx.SelectSingleNode("t8");
-                        XmlNode t9 = xx.SelectSingleNode("t9");
-                        XmlNode t10 = xx.SelectSingleNode("t10");
-                        XmlNode t11 = xx.SelectSingleNode("t11");
+                        XmlNode t1 = node.SelectSingleNode("t1");
+                        XmlNode t2 = node.SelectSingleNode("t2");
+                        XmlNode t3 = node.SelectSingleNode("t3");
+                        XmlNode t4 = node.SelectSingleNode("t4");
+                        XmlNode t5 = node.SelectSingleNode("t5");
+                        XmlNode t6 = node.SelectSingleNode("t6");
+                        XmlNode t7 = node.SelectSingleNode("t7");
+                        XmlNode t8 = node.SelectSingleNode("t8");
+                        XmlNode t9 = node.SelectSingleNode("t9");
+                        XmlNode t10 = node.SelectSingleNode("t10");
+                        XmlNode t11 = node.SelectSingleNode("t11");
 
-                        XmlNode t12 = xx.SelectSingleNode("t12");
+                        XmlNode t12 = node.SelectSingleNode("t12");
                         xmlstr += "<t>";
                         xmlstr += "<行号>" + t1.InnerText + "</行号>";
                         xmlstr += "<状态>" + SeoCommonUtils.stateStrToChinese(t6.InnerText) + "</状态>";
@@ -219,22 +219,22 @@ namespace renronix.talravio.seo.service
         public string analXmlRankLogsData(String xml)
         {
             string xmlstr = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ts>";
-            SeoHtmlXmlService seoAssHtml = new SeoHtmlXmlService();
-            XmlDocument xmldoc = seoAssHtml.analXmlStr(xml);
+            SeoHtmlXmlService htmlXmlService = new SeoHtmlXmlService();
+            XmlDocument xmldoc = htmlXmlService.analXmlStr(xml);
             XmlNodeList xmlNodeList = xmldoc.SelectNodes("/ts/data/t");
             if (xmlNodeList != null)
             {
-                foreach (XmlNode xx in xmlNodeList)
+                foreach (XmlNode node in xmlNodeList)
                 {
                     try
                     {
-                        XmlNode t1 = xx.SelectSingleNode("t1");
-                        XmlNode t2 = xx.SelectSingleNode("t2");
-                        XmlNode t3 = xx.SelectSingleNode("t3");
-                        XmlNode t4 = xx.SelectSingleNode("t4");
-                        XmlNode t5 = xx.SelectSingleNode("t5");
-                        XmlNode t6 = xx.SelectSingleNode("t6");
-                        XmlNode t7 = xx.SelectSingleNode("t7");
+                        XmlNode t1 = node.SelectSingleNode("t1");
+                        XmlNode t2 = node.SelectSingleNode("t2");
+                        XmlNode t3 = node.SelectSingleNode("t3");
+                        XmlNode t4 = node.SelectSingleNode("t4");
+                        XmlNode t5 = node.SelectSingleNode("t5");
+                        XmlNode t6 = node.SelectSingleNode("t6");
+                        XmlNode t7 = node.SelectSingleNode("t7");
                         xmlstr += "<t>";
                         xmlstr += "<行号>" + t1.InnerText + "</行号>";
                         xmlstr += "<关键字>" + SecurityElement.Escape(t2.InnerText) + "</关键字>";

@@ -80,15 +80,15 @@ namespace renronix.talravio.seo.service
                 XPathDocument xdoc = new XPathDocument(new StringReader(xml));
                 XPathNavigator navigator = xdoc.CreateNavigator();
 
-                XPathNodeIterator nodeIterator2 = navigator.Select(xPath);
+                XPathNodeIterator nodeIterator = navigator.Select(xPath);
 
                 string url = "";
                 int rankCount = 0;
                 bool isExists = false;
-                while (nodeIterator2.MoveNext())
+                while (nodeIterator.MoveNext())
                 {
                     rankCount++;
-                    url = nodeIterator2.Current.GetAttribute("href", "");
+                    url = nodeIterator.Current.GetAttribute("href", "");
                     // This is a substring match on the href, so any link that contains userUrl
                     // counts as a hit.
                     if (url.IndexOf(userUrl) != -1)
@@ -114,23 +114,23 @@ namespace renronix.talravio.seo.service
         public string getNextPage(string xml)
         {
 
-            string baiduDiv = string.Empty;
+            string nextPageUrl = string.Empty;
             try
             {
                 string xPath = "//body//p[@id=\"page\"]//a[@class=\"n\"]";
                 XPathDocument xdoc = new XPathDocument(new StringReader(xml));
                 XPathNavigator navigator = xdoc.CreateNavigator();
-                XPathNodeIterator nodeIterator2 = navigator.Select(xPath);
+                XPathNodeIterator nodeIterator = navigator.Select(xPath);
 
 
 
-                while (nodeIterator2.MoveNext())
+                while (nodeIterator.MoveNext())
                 {
-                    baiduDiv = nodeIterator2.Current.GetAttribute("href", "");
+                    nextPageUrl = nodeIterator.Current.GetAttribute("href", "");
 
-                    if (!baiduDiv.StartsWith("http://"))
+                    if (!nextPageUrl.StartsWith("http://"))
                     {
-                        baiduDiv = "http://www.soso.com/" + baiduDiv;
+                        nextPageUrl = "http://www.soso.com/" + nextPageUrl;
                     }
 
                 }
@@ -141,7 +141,7 @@ namespace renronix.talravio.seo.service
             catch (System.Exception)
             {
             }
-            return baiduDiv;
+            return nextPageUrl;
         }
     }
 }

@@ -81,25 +81,25 @@ namespace renronix.talravio.seo.service
         /// <returns></returns>
         public string searchSuggestTask(string keyword, string search,int start, int limit)
         {
-            string productsXml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ts>";
+            string xmlPar = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ts>";
             //构建用户节点
-            productsXml += ("<user>");
-            productsXml += ("<un>" + SeoParUtils.fusername + "</un>");
-            productsXml += ("<up>" + SeoParUtils.fuserPass + "</up>");
-            productsXml += ("<ut>24</ut>");
-            productsXml += ("<kd>" + SecurityElement.Escape(keyword) + "</kd>");
-            productsXml += ("<search>" + search + "</search>");
-            productsXml += ("<start>" + start + "</start>");
-            productsXml += ("<limit>" + limit + "</limit>");
-            productsXml += ("</user>");
-            productsXml += ("</ts>");
+            xmlPar += ("<user>");
+            xmlPar += ("<un>" + SeoParUtils.fusername + "</un>");
+            xmlPar += ("<up>" + SeoParUtils.fuserPass + "</up>");
+            xmlPar += ("<ut>24</ut>");
+            xmlPar += ("<kd>" + SecurityElement.Escape(keyword) + "</kd>");
+            xmlPar += ("<search>" + search + "</search>");
+            xmlPar += ("<start>" + start + "</start>");
+            xmlPar += ("<limit>" + limit + "</limit>");
+            xmlPar += ("</user>");
+            xmlPar += ("</ts>");
 
             //post上传数据
-            productsXml = "data=" + WebUtility.UrlEncode(productsXml) + "&t=" + DateTime.Now.Millisecond;
+            xmlPar = "data=" + WebUtility.UrlEncode(xmlPar) + "&t=" + DateTime.Now.Millisecond;
             SeoPostGetService pgService = new SeoPostGetService();
             string strUrl = SeoParUtils.fserverUrl;
 
-            string result = pgService.doHttpPost(strUrl, productsXml, null, null, 0);
+            string result = pgService.doHttpPost(strUrl, xmlPar, null, null, 0);
 
             return result;
         }
@@ -190,27 +190,27 @@ namespace renronix.talravio.seo.service
        /// <returns></returns>
         public string searchSuggestTaskLogs(string keyword, string search, int start, int limit,string sdate,string edate)
         {
-            string productsXml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ts>";
+            string xmlPar = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ts>";
             //构建用户节点
-            productsXml += ("<user>");
-            productsXml += ("<un>" + SeoParUtils.fusername + "</un>");
-            productsXml += ("<up>" + SeoParUtils.fuserPass + "</up>");
-            productsXml += ("<ut>28</ut>");
-            productsXml += ("<kd>" + SecurityElement.Escape(keyword) + "</kd>");
-            productsXml += ("<search>" + search + "</search>");
-            productsXml += ("<start>" + start + "</start>");
-            productsXml += ("<limit>" + limit + "</limit>");
-            productsXml+=("<sdate>"+sdate+"</sdate>");
-            productsXml+=("<edate>"+edate+"</edate>");
-            productsXml += ("</user>");
-            productsXml += ("</ts>");
+            xmlPar += ("<user>");
+            xmlPar += ("<un>" + SeoParUtils.fusername + "</un>");
+            xmlPar += ("<up>" + SeoParUtils.fuserPass + "</up>");
+            xmlPar += ("<ut>28</ut>");
+            xmlPar += ("<kd>" + SecurityElement.Escape(keyword) + "</kd>");
+            xmlPar += ("<search>" + search + "</search>");
+            xmlPar += ("<start>" + start + "</start>");
+            xmlPar += ("<limit>" + limit + "</limit>");
+            xmlPar+=("<sdate>"+sdate+"</sdate>");
+            xmlPar+=("<edate>"+edate+"</edate>");
+            xmlPar += ("</user>");
+            xmlPar += ("</ts>");
 
             //post上传数据
-            productsXml = "data=" + WebUtility.UrlEncode(productsXml) + "&t=" + DateTime.Now.Millisecond;
+            xmlPar = "data=" + WebUtility.UrlEncode(xmlPar) + "&t=" + DateTime.Now.Millisecond;
             SeoPostGetService pgService = new SeoPostGetService();
             string strUrl = SeoParUtils.fserverUrl;
 
-            string result = pgService.doHttpPost(strUrl, productsXml, null, null, 0);
+            string result = pgService.doHttpPost(strUrl, xmlPar, null, null, 0);
 
             return result;
         }

@@ -46,16 +46,16 @@ namespace renronix.talravio.seo.service
         public int analXmlDataCount(String xml,String nodeStr)
         {
             int c = 0;
-            SeoHtmlXmlService seoAssHtml = new SeoHtmlXmlService();
-            XmlDocument xmldoc = seoAssHtml.analXmlStr(xml);
+            SeoHtmlXmlService htmlXmlService = new SeoHtmlXmlService();
+            XmlDocument xmldoc = htmlXmlService.analXmlStr(xml);
             XmlNodeList xmlNodeList = xmldoc.SelectNodes("/ts/count");
             if (xmlNodeList != null)
             {
-                foreach (XmlNode xx in xmlNodeList)
+                foreach (XmlNode node in xmlNodeList)
                 {
                     try
                     {
-                        XmlNode n = xx.SelectSingleNode(nodeStr);
+                        XmlNode n = node.SelectSingleNode(nodeStr);
                         c = SeoCommonUtils.strToInt(n.InnerText, 0);
                     }
                     catch (Exception e1)
@@ -75,32 +75,32 @@ namespace renronix.talravio.seo.service
         {
             SeoParUtils.MyRankList.Clear();
             string xmlstr = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ts>";
-            SeoHtmlXmlService seoAssHtml = new SeoHtmlXmlService();
-            XmlDocument xmldoc = seoAssHtml.analXmlStr(xml);
+            SeoHtmlXmlService htmlXmlService = new SeoHtmlXmlService();
+            XmlDocument xmldoc = htmlXmlService.analXmlStr(xml);
             XmlNodeList xmlNodeList = xmldoc.SelectNodes("/ts/data/t");
             if (xmlNodeList != null)
             {
-                foreach (XmlNode xx in xmlNodeList)
+                foreach (XmlNode node in xmlNodeList)
                 {
                     
                     try
                     {
-                        XmlNode t1 = xx.SelectSingleNode("t1");
-                        XmlNode t2 = xx.SelectSingleNode("t2");
-                        XmlNode t3 = xx.SelectSingleNode("t3");
-                        XmlNode t4 = xx.SelectSingleNode("t4");
-                        XmlNode t5 = xx.SelectSingleNode("t5");
-                        XmlNode t6 = xx.SelectSingleNode("t6");
-                        XmlNode t7 = xx.SelectSingleNode("t7");
-                        XmlNode t8 = xx.SelectSingleNode("t8");
-                        XmlNode t9 = xx.SelectSingleNode("t9");
-                        XmlNode t10 = xx.SelectSingleNode("t10");
-                        XmlNode t11 = xx.SelectSingleNode("t11");
+                        XmlNode t1 = node.SelectSingleNode("t1");
+                        XmlNode t2 = node.SelectSingleNode("t2");
+                        XmlNode t3 = node.SelectSingleNode("t3");
+                        XmlNode t4 = node.SelectSingleNode("t4");
+                        XmlNode t5 = node.SelectSingleNode("t5");
+                        XmlNode t6 = node.SelectSingleNode("t6");
+                        XmlNode t7 = node.SelectSingleNode("t7");
+                        XmlNode t8 = node.SelectSingleNode("t8");
+                        XmlNode t9 = node.SelectSingleNode("t9");
+                        XmlNode t10 = node.SelectSingleNode("t10");
+                        XmlNode t11 = node.SelectSingleNode("t11");
 
-                        XmlNode t12 = xx.SelectSingleNode("t12");
-                        XmlNode t13 = xx.SelectSingleNode("t13");
-                        XmlNode t14 = xx.SelectSingleNode("t14");
-                        XmlNode t15 = xx.SelectSingleNode("t15");
+                        XmlNode t12 = node.SelectSingleNode("t12");
+                        XmlNode t13 = node.SelectSingleNode("t13");
+                        XmlNode t14 = node.SelectSingleNode("t14");
+                        XmlNode t15 = node.SelectSingleNode("t15");
                         //类型
                         int stype;
                         stype = SeoCommonUtils.strToInt(t14.InnerText, 0);
