@@ -40,16 +40,16 @@ namespace renronix.talravio.seo.service
 
                 // GetResponse throws on 4xx and 5xx status codes as well as on network errors, so
                 // those also end in "err_TimeOut".
-                HttpWebResponse resp = HttpWResp = (HttpWebResponse)HttpWReq.GetResponse();
+                HttpWResp = (HttpWebResponse)HttpWReq.GetResponse();
                 //取Cookie
-                returnStr = HttpWReq.CookieContainer.GetCookieHeader(resp.ResponseUri);
+                returnStr = HttpWReq.CookieContainer.GetCookieHeader(HttpWResp.ResponseUri);
 
                 //读取网页内容
                 string charset = "gbk";
                 // With no charset reported the body is decoded as gbk.
-                if (resp.CharacterSet != string.Empty)
+                if (HttpWResp.CharacterSet != string.Empty)
                 {
-                    charset = resp.CharacterSet.ToLower();
+                    charset = HttpWResp.CharacterSet.ToLower();
                     // Any ISO-8859 label, which .NET reports for text types sent without a
                     // charset, is read as gbk instead. An unknown charset name makes GetEncoding
                     // throw, which also returns "err_TimeOut".
@@ -58,8 +58,8 @@ namespace renronix.talravio.seo.service
                         charset = "gbk";
                     }
                 }
-                stReader = new StreamReader(resp.GetResponseStream(), Encoding.GetEncoding(charset));
-                string text = stReader.ReadToEnd().ToLower();
+                stReader = new StreamReader(HttpWResp.GetResponseStream(), Encoding.GetEncoding(charset));
+                stReader.ReadToEnd();
 
             }
             catch (Exception)
@@ -120,19 +120,19 @@ namespace renronix.talravio.seo.service
                     HttpWReq.Referer = referer;
                 }
                 
-                HttpWebResponse resp = HttpWResp = (HttpWebResponse)HttpWReq.GetResponse();
+                HttpWResp = (HttpWebResponse)HttpWReq.GetResponse();
                 //读取网页内容
 
                 string charset = "gbk";
-                if (resp.CharacterSet != string.Empty)
+                if (HttpWResp.CharacterSet != string.Empty)
                 {
-                    charset = resp.CharacterSet.ToLower();
+                    charset = HttpWResp.CharacterSet.ToLower();
                     if (charset.IndexOf("iso-8859") != -1)
                     {
                         charset = "gbk";
                     }
                 }
-                stReader = new StreamReader(resp.GetResponseStream(), Encoding.GetEncoding(charset));
+                stReader = new StreamReader(HttpWResp.GetResponseStream(), Encoding.GetEncoding(charset));
                 // The body is lower-cased, so later matching against tag and attribute names such
                 // as meta or keywords can assume lower case.
                 returnStr = stReader.ReadToEnd().ToLower();
@@ -204,19 +204,19 @@ namespace renronix.talravio.seo.service
                 reqStream.Flush();
                 reqStream.Close();
 
-                HttpWebResponse resp = HttpWResp = (HttpWebResponse)HttpWReq.GetResponse();
+                HttpWResp = (HttpWebResponse)HttpWReq.GetResponse();
                 
                 //读取网页内容
                 string charset ="gbk";
-                if (resp.CharacterSet != string.Empty)
+                if (HttpWResp.CharacterSet != string.Empty)
                 {
-                    charset = resp.CharacterSet.ToLower();
+                    charset = HttpWResp.CharacterSet.ToLower();
                     if (charset.IndexOf("iso-8859") != -1)
                     {
                         charset = "gbk";
                     }
                 }
-                stReader = new StreamReader(resp.GetResponseStream(), Encoding.GetEncoding(charset));
+                stReader = new StreamReader(HttpWResp.GetResponseStream(), Encoding.GetEncoding(charset));
                 returnStr = stReader.ReadToEnd().ToLower();
 
             }

@@ -117,7 +117,7 @@ namespace renronix.talravio.seo.service
                         XmlNode n = node.SelectSingleNode("c");
                         c = SeoCommonUtils.strToInt(n.InnerText, 0);
                     }
-                    catch (Exception e1)
+                    catch (Exception)
                     {
                     }
                 }
@@ -170,7 +170,7 @@ namespace renronix.talravio.seo.service
                         xmlstr += "<ID>" + t12.InnerText + "</ID>";
                         xmlstr += "</t>";
                     }
-                    catch (Exception e1)
+                    catch (Exception)
                     {
                     }
                 }
@@ -245,7 +245,7 @@ namespace renronix.talravio.seo.service
                         xmlstr += "<优化时间>" + SeoCommonUtils.dateSubStr(t5.InnerText) + "</优化时间>";
                         xmlstr += "</t>";
                     }
-                    catch (Exception e1)
+                    catch (Exception)
                     {
                     }
                 }

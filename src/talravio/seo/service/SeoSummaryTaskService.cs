@@ -58,7 +58,7 @@ namespace renronix.talravio.seo.service
                         XmlNode n = node.SelectSingleNode(nodeStr);
                         c = SeoCommonUtils.strToInt(n.InnerText, 0);
                     }
-                    catch (Exception e1)
+                    catch (Exception)
                     {
                     }
                 }
@@ -102,20 +102,15 @@ namespace renronix.talravio.seo.service
                         XmlNode t14 = node.SelectSingleNode("t14");
                         XmlNode t15 = node.SelectSingleNode("t15");
                         //类型
-                        int stype;
-                        stype = SeoCommonUtils.strToInt(t14.InnerText, 0);
+                        int stype = SeoCommonUtils.strToInt(t14.InnerText, 0);
 
                         //存储到监控对象中
                         if (stype == 1)
                         {
                             try
                             {
-                                int id;
-                                id = SeoCommonUtils.strToInt(t12.InnerText, -1);
-                                int maxc;
-                                maxc = SeoCommonUtils.strToInt(t5.InnerText, 0);
-                                int rank;
-                                rank = SeoCommonUtils.strToInt(t15.InnerText, 0);
+                                int id = SeoCommonUtils.strToInt(t12.InnerText, -1);
+                                int rank = SeoCommonUtils.strToInt(t15.InnerText, 0);
                                 if (id > 0)
                                 {
                                     SeoTaskBean stb = new SeoTaskBean();
@@ -170,7 +165,7 @@ namespace renronix.talravio.seo.service
                         xmlstr += "<ID>" + t12.InnerText + "</ID>";
                         xmlstr += "</t>";
                     }
-                    catch (Exception e1)
+                    catch (Exception)
                     {
                     }
                 }

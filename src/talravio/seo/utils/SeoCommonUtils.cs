@@ -79,7 +79,7 @@ namespace renronix.talravio.seo.utils
         /// </summary>
         /// <param name="timeStr"></param>
         /// <returns></returns>
-        public static string formtTimeStr(string timeStr, string defStr)
+        public static string formatTimeStr(string timeStr, string defStr)
         {
             try
             {
@@ -91,8 +91,7 @@ namespace renronix.talravio.seo.utils
                     {
                         timeStr = "0" + timeStr;
                     }
-                    string finalTimeStr = timeStr.Substring(0, 2) + ":" + timeStr.Substring(2, 2) + ":" + timeStr.Substring(4, 2);
-                    return finalTimeStr;
+                    return timeStr.Substring(0, 2) + ":" + timeStr.Substring(2, 2) + ":" + timeStr.Substring(4, 2);
                 }
             }
             catch
@@ -109,12 +108,11 @@ namespace renronix.talravio.seo.utils
         /// <returns></returns>
         public static int getRandom(int min, int max)
         {
-            Random r = random;
             if (max > min)
             {
-                return r.Next(min, max);
+                return random.Next(min, max);
             }
-            return r.Next(max, min);
+            return random.Next(max, min);
         }
         /// <summary>
         /// 获取当前时间的毫秒数
@@ -139,8 +137,7 @@ namespace renronix.talravio.seo.utils
                 if (null != time)
                 {
                     time = time.Replace(":", "");
-                    int itime = int.Parse(time);
-                    return itime;
+                    return int.Parse(time);
                 }
             }
             catch
@@ -158,8 +155,7 @@ namespace renronix.talravio.seo.utils
         {
             try
             {
-                int r = int.Parse(str);
-                return r;
+                return int.Parse(str);
             }
             catch (Exception)
             {
@@ -193,9 +189,9 @@ namespace renronix.talravio.seo.utils
             {
                 byte[] temp = System.Text.Encoding.UTF8.GetBytes(str);
                 string str2 = "";
-                foreach (char c in temp)
+                foreach (byte b in temp)
                 {
-                    str2 += string.Format("%{0:X2}", (int)c);
+                    str2 += string.Format("%{0:X2}", b);
                 }
                 str = str2;
             }
@@ -213,9 +209,9 @@ namespace renronix.talravio.seo.utils
             {
                 byte[] temp = System.Text.Encoding.GetEncoding("gbk").GetBytes(str);
                 string str2 = "";
-                foreach (char c in temp)
+                foreach (byte b in temp)
                 {
-                    str2 += string.Format("%{0:X2}", (int)c);
+                    str2 += string.Format("%{0:X2}", b);
                 }
                 str = str2;
             }
